@@ -138,7 +138,7 @@ namespace DraviBex.SharedLogic
 			else if (command.CommandChangeCustomization != null)
 			{
 				var ccc = command.CommandChangeCustomization;
-				Context.CustomizationModule.SetCustomization(ccc.Part, ccc.Id, ccc.Color);
+				Context.CustomizationModule.SetCustomization(ccc.Part, ccc.Id, ccc.Color, dt);
 				Context.QuestModule.OnChangeCustomization(dt);
 			}
 			else if (command.CommandBuyProperty != null)

@@ -60,7 +60,7 @@ namespace DraviBex.SharedLogic.Modules
         /// Example: if the jacket and mask already come from group G, setting the hand to a G item
         /// raises the count from 2 to 3 and pays G's prize.
         /// </summary>
-        internal void SetCustomization(S.CustomizationPart part, string id, string colorId)
+        internal void SetCustomization(S.CustomizationPart part, string id, string colorId, DateTime dateTime)
         {
             int lastGroup = SameGroupCustomization;
             S.CustomizationPartState state = _state.Customization.FirstOrDefault(x => x.Part == part);
@@ -83,7 +83,7 @@ namespace DraviBex.SharedLogic.Modules
                 if (IsRevenueAvailable(def))
                 {
                     RevenueUtils.GiveRevenue(_sharedLogicCore, 
-                        _sharedLogicCore.Defs.Revenues.First(x => x.Id == def.RevenueId));
+                        _sharedLogicCore.Defs.Revenues.First(x => x.Id == def.RevenueId), dateTime);
                     _sharedLogicCore.State.UsedCustomizationGroup.Add(def.GroupId);
                     OnCollectionCompleted(def.RevenueId);
                 }

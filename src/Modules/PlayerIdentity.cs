@@ -7,7 +7,6 @@
  */
 using System;
 using System.Linq;
-using DraviBex.ServerShared;
 using DraviBex.SharedLogic.Defs;
 using DraviBex.SharedLogic.Utils;
 

@@ -5,7 +5,6 @@
  * name a preset.
  */
 using System.Linq;
-using DraviBex.ServerShared;
 using DraviBex.SharedLogic.Defs;
 
 namespace DraviBex.SharedLogic.Modules

@@ -10,7 +10,6 @@
 using System;
 using System.Linq;
 using DraviBex.FencingSerialization;
-using DraviBex.ServerShared;
 using DraviBex.SharedLogic.Defs;
 using DraviBex.SharedLogic.Utils;
 using DraviBex.SharedLogicBase;

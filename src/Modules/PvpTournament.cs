@@ -11,10 +11,6 @@ using System.Linq;
 using EloRating;
 using DraviBex.FencingSerialization;
 using DraviBex.SharedLogicBase;
-using S = DraviBex.Serialized;
-using C = DraviBex.SharedLogic.Commands;
-using U = DraviBex.SharedLogicBase.Utility;
-using I = DraviBex.SharedLogic.Infrastructure;
 
 namespace DraviBex.SharedLogic.Modules {
 	public class PvpTournament {

@@ -7,14 +7,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using I = DraviBex.SharedLogic.Infrastructure;
 
-using C = DraviBex.SharedLogic.Commands;
 using F = DraviBex.SharedLogic.Defs;
-using B = DraviBex.SharedLogic.Balance;
-using S = DraviBex.Serialized;
 
-using U = DraviBex.SharedLogicBase.Utility;
 using DraviBex.SharedLogicBase;
 using DraviBex.FencingSerialization;
 
