@@ -28,8 +28,9 @@ namespace SharedLogic.Tests
 			Assert.Equal(9, energy.Amount(later));
 			Assert.False(energy.IsFullEnergy(later));
 			Assert.Equal("04:10", energy.TimeToRefillText(later));
-			Assert.Equal(TimeSpan.FromSeconds(850), energy.TimeToFullTank(later));
+			Assert.Equal(TimeSpan.FromSeconds(250), energy.TimeToFullTank(later));
 			Assert.True(energy.IsFullEnergy(t.AddSeconds(900)));
+			Assert.Equal(TimeSpan.Zero, energy.TimeToFullTank(t.AddSeconds(900)));
 
 			// Spending keeps the partial progress towards the next point.
 			host.Now = later;
@@ -96,6 +97,8 @@ namespace SharedLogic.Tests
 
 			Assert.Equal(15, host.Core.Context.Energy.MaxEnergy);
 			Assert.Equal(15, host.Core.Context.Energy.GetCurrentAmount(host.Now));
+			host.Run(new Command { CommandResetEnergySpentTimestamp = new CommandResetEnergySpentTimestamp() });
+			Assert.Equal(15, host.State.Energy.Amount);
 		}
 	}
 }

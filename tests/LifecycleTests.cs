@@ -161,6 +161,14 @@ namespace SharedLogic.Tests
 			host.Win("t0_tournament");
 			Assert.Equal(1, skills.CurrentPveSkillLevel);
 			Assert.Equal("Tier_1_1", skills.GetPveAiBehaviorBySkill(plain).Id);
+			host.State.DifficultySkillPoints = 60;
+			Assert.Equal("Tier_1_2", skills.GetPveAiBehaviorBySkill(plain).Id);
+			host.Win("t1_tournament");
+			foreach (var skill in host.Defs.PlayerSkillSettings)
+			{
+				host.State.DifficultySkillPoints = skill.MinPointsToActivate;
+				Assert.Equal("Tier_2_" + skill.Difficulty, skills.GetPveAiBehaviorBySkill(plain)?.Id);
+			}
 
 			host.State.PvpSkillPoints = 50;
 			Assert.Equal(3, skills.MinPvpSkillLevel);

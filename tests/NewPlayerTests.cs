@@ -32,6 +32,8 @@ namespace SharedLogic.Tests
 			Assert.Equal(new[] { "m1a", "m2a" }, host.State.ClubMissionStates.Select(x => x.Id));
 			Assert.Equal("classic_1", host.State.CurrentActionsSetId);
 			Assert.Equal(3, host.Core.Context.MoneyModule.Real);
+			Assert.All(System.Enum.GetValues<CustomizationPart>(),
+				x => Assert.NotNull(host.Core.Context.CustomizationModule.CustomizationByPart(x)));
 		}
 
 		[Fact]

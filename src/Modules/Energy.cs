@@ -55,11 +55,11 @@ namespace DraviBex.SharedLogic.Modules
         }
         /// <summary>
         /// Folds accrued points into the stored amount and restarts the interval, dropping any
-        /// partial progress. The clamp uses the def maximum, not the perk-scaled MaxEnergy.
+        /// partial progress. The clamp uses the perk-scaled MaxEnergy.
         /// </summary>
         internal void ResetSpentTimestamp(DateTime time)
         {
-            _state.Amount = LordaraMathf.Clamp(GetCurrentAmount(time), 0, _def.MaximumEnergy);
+            _state.Amount = LordaraMathf.Clamp(GetCurrentAmount(time), 0, MaxEnergy);
             _state.LastSpentTimestamp = time.Ticks;
         }
 
@@ -212,13 +212,17 @@ namespace DraviBex.SharedLogic.Modules
         }
         
         /// <summary>
-        /// Based on the stored amount: the span to the next point plus one full interval for each
-        /// further missing point, e.g. 3 missing gives the next-point span plus two intervals.
+        /// Based on the current amount: the span to the next point plus one full interval for each
+        /// further missing point, e.g. 3 missing gives the next-point span plus two intervals; a
+        /// full tank gives zero.
         /// </summary>
         public TimeSpan TimeToFullTank(DateTime time)
         {
+            var missingAmount = MaxEnergy - GetCurrentAmount(time);
+            if (missingAmount == 0)
+                return TimeSpan.Zero;
             var timeToRefillMs =
-                LordaraMathf.Max(EmptyEnergyAmount - 1, 0) * OnePointRefillDuration.TotalMilliseconds;
+                LordaraMathf.Max(missingAmount - 1, 0) * OnePointRefillDuration.TotalMilliseconds;
             return SpanToNextRefill(time) + TimeSpan.FromMilliseconds(timeToRefillMs);
         }
         
