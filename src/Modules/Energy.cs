@@ -221,8 +221,7 @@ namespace DraviBex.SharedLogic.Modules
             var missingAmount = MaxEnergy - GetCurrentAmount(time);
             if (missingAmount == 0)
                 return TimeSpan.Zero;
-            var timeToRefillMs =
-                LordaraMathf.Max(missingAmount - 1, 0) * OnePointRefillDuration.TotalMilliseconds;
+            var timeToRefillMs = (missingAmount - 1) * OnePointRefillDuration.TotalMilliseconds;
             return SpanToNextRefill(time) + TimeSpan.FromMilliseconds(timeToRefillMs);
         }
         
