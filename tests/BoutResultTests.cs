@@ -25,6 +25,10 @@ namespace SharedLogic.Tests
 			Assert.Equal(1, host.State.WinStatistics.WinsWithStyleGroup.Single(x => x.StyleGroupId == "classic").Amount);
 			Assert.Equal(1, host.Quest("chain_1").Completed);
 			Assert.True(host.Quest("ach_level_up").CompleteRegistred);
+
+			host.State.Experience = 2000;
+			Assert.Equal(1f, host.Core.Context.ExperienceModule.LevelUpProgress);
+			Assert.Equal(1f, host.Core.Context.ExperienceModule.LevelUpProgressWithPrize(50));
 		}
 
 		[Fact]

@@ -95,5 +95,25 @@ namespace SharedLogic.Tests
 			Assert.Equal(new[] { "rev_club_small" }, club.GetPossibleRevenues("m2a").Select(x => x.RevenueId));
 			Assert.True(club.IsFirstPlay("m2a"));
 		}
+
+		[Fact]
+		public void WonMissionWithEveryPrizeOwnedIsRemovedAndItsOnlyMissionRefillsLater()
+		{
+			var host = new Host(editDefs: d =>
+			{
+				d.ClubMission.RemoveAll(x => x.Id == "m1b");
+				d.ClubMissionRevenues.ForEach(x => x.RevenueId = "rev_club_banner");
+			});
+			var club = host.Core.Context.ClubModule;
+			host.Run(new Command { CommandSetColor = new CommandSetColor { ColorPropertyId = "banner_energy_prop" } });
+			host.Run(Start("m1a", Friends("fb1")));
+			Assert.True(club.GetResult("m1a"));
+
+			host.Run(new Command { CommandClubGiveRevenue = new CommandClubGiveRevenue { MissionId = "m1a" } });
+			Assert.Equal(3, host.Core.Context.MoneyModule.Real);
+			Assert.Equal(new[] { "m2a" }, club.GetMissionsClone().Select(x => x.Id));
+			host.Run(new Command { CommandClubUpdateAvailableMissions = new CommandClubUpdateAvailableMissions() });
+			Assert.Equal(new[] { "m2a", "m1a" }, club.GetMissionsClone().Select(x => x.Id));
+		}
 	}
 }

@@ -43,7 +43,8 @@ namespace SharedLogic.Tests
 			for (var i = 0; i < 8; i++)
 				host.Run(Result(host, EloRatingGameResult.Draw));
 			Assert.Equal(0, host.State.TournamentData.FightsRemain);
-			Assert.Throws<Exception>(() => host.Run(Result(host, EloRatingGameResult.Lose)));
+			host.Run(Result(host, EloRatingGameResult.Lose));
+			Assert.Equal(10, tournament.TournamentRating.PlayedGames);
 
 			host.Run(new Command { CommandTournamentTryUpdate = new CommandTournamentTryUpdate() });
 			Assert.Equal(0, host.State.TournamentData.FightsRemain);

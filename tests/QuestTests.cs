@@ -141,7 +141,7 @@ namespace SharedLogic.Tests
 			host.Run(new Command { CommandDeleteQuest = new CommandDeleteQuest { QuestId = "daily_block" } });
 			var fresh = host.State.QuestState[1];
 			var amount = host.Defs.Quests.First(x => x.Id == fresh.Id).Amount;
-			host.Run(Increase(fresh.Id, amount));
+			host.Run(Increase(fresh.Id, amount + 1));
 
 			host.Now = host.Now.AddHours(3);
 			host.Run(Block("t0_e1"));

@@ -73,6 +73,12 @@ namespace SharedLogic.Tests
 			Assert.Equal(400, host.State.IngameInapp);
 			Assert.Equal(3, host.State.Real);
 			Assert.Equal("sabre1:True", boughtWith);
+
+			var noReal = new Host();
+			noReal.State.Real = 0;
+			noReal.Run(new Command { CommandBuyMoney = new CommandBuyMoney { PacketId = "pack_ingame" } });
+			Assert.Throws<Exception>(() => noReal.Run(buy));
+			Assert.Equal(500, noReal.Core.Context.MoneyModule.Ingame);
 		}
 
 		[Fact]

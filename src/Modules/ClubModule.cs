@@ -107,13 +107,14 @@ namespace DraviBex.SharedLogic.Modules
         }
 
         /// <summary>
-        /// A lost mission pays nothing but is still removed, and passing its id keeps the same
-        /// mission from refilling its slot at once.
+        /// A lost mission, or a won one whose every prize is already owned or opened, pays nothing
+        /// but is still removed, and passing its id keeps the same mission from refilling its slot
+        /// at once.
         /// </summary>
         internal void GiveRevenue(string missionId, DateTime commandTimestamp)
         {
             var missionState = _sharedLogicCore.State.ClubMissionStates.First(x => x.Id == missionId);
-            if (missionState.Result == true)
+            if (missionState.Result == true && GetPossibleRevenues(missionId).Count > 0)
             {
                 string revenueId = ChooseRevenue(missionId);
                 RevenueDef revenueDef = _sharedLogicCore.Defs.Revenues.First(x => x.Id == revenueId);
@@ -188,8 +189,9 @@ namespace DraviBex.SharedLogic.Modules
 
         /// <summary>
         /// Fills every slot whose locker is open and that holds no mission with a random mission
-        /// for that slot that is not already present and is not lastMissionId. New states carry
-        /// only the Id until StartMission sets the rest.
+        /// for that slot that is not already present and is not lastMissionId; a slot with no such
+        /// mission stays empty until the next call. New states carry only the Id until
+        /// StartMission sets the rest.
         /// </summary>
         public void UpdateAvailableMissions(string lastMissionId = null)
         {
@@ -228,6 +230,10 @@ namespace DraviBex.SharedLogic.Modules
                     .Where(x => _sharedLogicCore.State.ClubMissionStates.All(y => y.Id != x.Id) &&
                                 x.Id != lastMissionId && x.SlotId == slot.Id)
                     .ToArray();
+                if (possibleMissions.Length == 0)
+                {
+                    continue;
+                }
 
                 //instantiate random possible missions
                 int random = _sharedLogicCore.Context.Random.RandomInt(0, possibleMissions.Count());

@@ -70,12 +70,12 @@ namespace DraviBex.SharedLogic.Modules
         
         /// <summary>
         /// Example with thresholds 0, 100, 250: 150 exp is level 2, giving (150 - 100) / (250 -
-        /// 100) = 0.33.
+        /// 100) = 0.33. At the last level there is no next threshold, and both give 1.
         /// </summary>
-        public float LevelUpProgress => 
+        public float LevelUpProgress => NextLevelExp == CurrentLevelExp ? 1f :
             (float)(Exp - CurrentLevelExp) / (float)(NextLevelExp - CurrentLevelExp);
         
-        public float LevelUpProgressWithPrize(int prizeExpAmount) =>
+        public float LevelUpProgressWithPrize(int prizeExpAmount) => NextLevelExp == CurrentLevelExp ? 1f :
             (float)(Exp + prizeExpAmount - CurrentLevelExp) / (float)(NextLevelExp - CurrentLevelExp);
         
         public override string ToString()

@@ -40,25 +40,20 @@ namespace DraviBex.SharedLogic.Modules
 				throw new Exception("Can't find property def with id: " + propertyId);
 			}
 
-			// Each price is compared with its balance right before it is spent, and a shortfall
+			// Both prices are compared with their balances before either is spent, and a shortfall
 			// throws.
-			if (propertyDef.PriceIngame <= money.Ingame)
-			{
-				money.SpendIngame(propertyDef.PriceIngame);
-			}
-			else
+			if (propertyDef.PriceIngame > money.Ingame)
 			{
 				throw new Exception("Don't have enough ingame for buy " + propertyId);
 			}
 
-			if (propertyDef.PriceReal <= money.Real)
-			{
-				money.SpendReal(propertyDef.PriceReal);
-			}
-			else
+			if (propertyDef.PriceReal > money.Real)
 			{
 				throw new Exception("Don't have enough real for buy " + propertyId);
 			}
+
+			money.SpendIngame(propertyDef.PriceIngame);
+			money.SpendReal(propertyDef.PriceReal);
 
 			SetPropertyAsOwned(propertyId);
 

@@ -2,9 +2,9 @@
  * Keeps a daily bracket of 49 generated rivals plus the player in shared state.
  * InitializeNewTournament builds the roster, sets the fight budget and a UTC-midnight start, then
  * draws opponents. Each ProcessBattleResult updates the player's rating through
- * EloRatingCalculator and draws the next three. Only TryUpdateTournament restarts the bracket.
- * Public properties hand out serializer clones, and GetSocialPlayer maps any uid to a repeatable
- * name and icon.
+ * EloRatingCalculator and, while fights remain, draws the next three. Only TryUpdateTournament
+ * restarts the bracket. Public properties hand out serializer clones, and GetSocialPlayer maps any
+ * uid to a repeatable name and icon.
  */
 using System;
 using System.Linq;
@@ -175,9 +175,10 @@ namespace DraviBex.SharedLogic.Modules {
 			var player = TournamentData.Players.First((x) => x.UserId == _sharedLogic.State.UserId);
 			player.Rating = PlayerRating;
 
-			// Throws once FightsRemain has reached zero, after the rating update above has already
-			// been applied.
-			RandomizeOpponents();
+			// The last fight's result draws no new opponents.
+			if (TournamentData.FightsRemain > 0) {
+				RandomizeOpponents();
+			}
 		}
 
 		public EloRating.EloDivision GetEloDivision(int rating) {
@@ -283,7 +284,7 @@ namespace DraviBex.SharedLogic.Modules {
 			"Dorin Frostholm",
 			"Elva Frostholm",
 			"Fenna Frostholm",
-			"Dorin Frostholm",
+			"Garek Frostholm",
 			"Hollis Frostholm",
 			"Iska Frostholm",
 			"Joren Frostholm",

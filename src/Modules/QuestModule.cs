@@ -2,7 +2,7 @@
  * Quest progress is kept in a shared state list of QuestState entries, each matched to its
  * QuestDef by Id. Handlers subscribed to other modules, plus internal entry points called from
  * commands, raise quest counters. Every such path ends in CheckCompletion, which completes quests
- * whose counter equals the def's Amount and whose four-hour cooldown has passed. CompleteQuest
+ * whose counter has reached the def's Amount and whose four-hour cooldown has passed. CompleteQuest
  * then replaces daily quests with a random unused daily, removes discretionary ones and grants
  * rewards once. Rewards come from RevenueUtils, with a tournament-rating bonus for dailies;
  * claimed rewards can carry surplus progress into a chained quest.
@@ -437,7 +437,8 @@ namespace DraviBex.SharedLogic.Modules
         }
 
         /// <summary>
-        /// Completion fires only when the counter equals Amount exactly, for example 5 of 5.
+        /// Completion fires once the counter reaches Amount, for example 5 of 5, or 6 of 5 for a
+        /// daily that kept counting through its cooldown.
         /// CompleteQuest can remove an entry or replace it at the same index, and for dailies it
         /// re-enters this method through the DailyAchievementComplete increment.
         /// </summary>
@@ -456,7 +457,7 @@ namespace DraviBex.SharedLogic.Modules
 
                 // The cooldown test above means a freshly inserted daily, stamped with the current
                 // time, is never completed in the same pass.
-                if (state.Completed == def.Amount)
+                if (state.Completed >= def.Amount)
                 {
                     CompleteQuest(def.Id, time);
                 }
