@@ -46,7 +46,7 @@ namespace SharedLogic.Tests
 		public void PvpPoolSpendsApart()
 		{
 			var host = new Host();
-			host.Run(Spend(EnergyType.Pvp, 4));
+			host.Run(Spend(EnergyType.PVP, 4));
 			Assert.Equal(6, host.Core.Context.PVPEnergy.GetCurrentAmount(host.Now));
 			Assert.Equal(10, host.Core.Context.Energy.GetCurrentAmount(host.Now));
 		}

@@ -46,8 +46,8 @@ namespace DraviBex.SharedLogic.Modules
         public Context(SharedLogicCore sharedLogicCore)
         {
             // Both energies read the same def; only their state and type tag differ.
-            Energy = new Energy(sharedLogicCore, sharedLogicCore.State.Energy, S.EnergyType.SinglePlayer);
-            PVPEnergy = new Energy(sharedLogicCore, sharedLogicCore.State.PVPEnergy, S.EnergyType.Pvp);
+            Energy = new Energy(sharedLogicCore, sharedLogicCore.State.Energy, S.EnergyType.Campaign);
+            PVPEnergy = new Energy(sharedLogicCore, sharedLogicCore.State.PVPEnergy, S.EnergyType.PVP);
             Random = new RandomModule(sharedLogicCore);
             PvpTournament = new PvpTournament(sharedLogicCore);
             MoneyModule = new MoneyModule(sharedLogicCore);

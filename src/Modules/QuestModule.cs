@@ -253,7 +253,7 @@ namespace DraviBex.SharedLogic.Modules
         private bool IsPVPLevel(string levelId)
         {
             var levelDef =  _sharedLogicCore.Defs.LevelDefs.First(x => x.Id == levelId);
-            return levelDef.CampaignSection == CampaignSection.Pvp;
+            return levelDef.CampaignSection == CampaignSection.PvP;
         }
 
         /// <summary>
@@ -278,7 +278,7 @@ namespace DraviBex.SharedLogic.Modules
                 switch (questDef.QuestType)
                 {
                     case QuestType.PvPWin:
-                        if (cmd.Result == EloRatingGameResult.WIN)
+                        if (cmd.Result == EloRatingGameResult.Win)
                         {
                             // IncrementCompletedCounter always returns true, so once set the flag
                             // cannot fall back to false.
@@ -292,19 +292,19 @@ namespace DraviBex.SharedLogic.Modules
                         }
                         break;
                     case QuestType.FacebookPvPFriendCheckWin:
-                        if (cmd.Result == EloRatingGameResult.WIN && cmd.CurrentLevel == FacebookPvpFriendLevel)
+                        if (cmd.Result == EloRatingGameResult.Win && cmd.CurrentLevel == FacebookPvpFriendLevel)
                         {
                             isSomeQuestCompleted = IncrementCompletedCounter(questStates[i]);
                         }
                         break;
                     case QuestType.Uninjured:
-                        if (!cmd.DefendActionUsed && cmd.Result == EloRatingGameResult.WIN)
+                        if (!cmd.DefendActionUsed && cmd.Result == EloRatingGameResult.Win)
                         {
                             isSomeQuestCompleted = IncrementCompletedCounter(questStates[i]);
                         }
                         break;
                     case QuestType.WhiteWash:
-                        if (cmd.OpponentHits == 0 && cmd.OpponentPoints == 0 && cmd.Result == EloRatingGameResult.WIN)
+                        if (cmd.OpponentHits == 0 && cmd.OpponentPoints == 0 && cmd.Result == EloRatingGameResult.Win)
                         {
                             isSomeQuestCompleted = IncrementCompletedCounter(questStates[i]);
                         }
@@ -315,23 +315,23 @@ namespace DraviBex.SharedLogic.Modules
                         if (_sharedLogicCore.State.QuestLogicData.LastUsedAction == BattleActionType.UnexpectedCombinationType)
                             continue;
                         var prevActionDef = _sharedLogicCore.Defs.ActionDefs.First(x => x.Type == _sharedLogicCore.State.QuestLogicData.LastUsedAction);
-                        if (questDef.BattleActionFamily == prevActionDef.Family && cmd.Result == EloRatingGameResult.WIN)
+                        if (questDef.BattleActionFamily == prevActionDef.Family && cmd.Result == EloRatingGameResult.Win)
                         {
                             isSomeQuestCompleted = IncrementCompletedCounter(questStates[i]);
                         }
                         break;
                     case QuestType.PvPWinTwice:
                         // Holds the previous battle's result, because it is overwritten only after
-                        // the loop. A win following a stored win counts, for example: stored WIN
-                        // plus current WIN adds one.
+                        // the loop. A win following a stored win counts, for example: stored Win
+                        // plus current Win adds one.
                         var lastResult = _sharedLogicCore.State.QuestLogicData.LastGameResult;
-                        if (lastResult == EloRatingGameResult.WIN && cmd.Result == EloRatingGameResult.WIN)
+                        if (lastResult == EloRatingGameResult.Win && cmd.Result == EloRatingGameResult.Win)
                         {
                             isSomeQuestCompleted = IncrementCompletedCounter(questStates[i]);
                         }
                         break;
                     case QuestType.CampaignFinalBossWin:
-                        if (cmd.Result == EloRatingGameResult.WIN)
+                        if (cmd.Result == EloRatingGameResult.Win)
                         {
                             var levelDef = _sharedLogicCore.Defs.LevelDefs.First(x => x.Id == cmd.CurrentLevel);
                             if (levelDef.Tier == CampaignTier.Normal && levelDef.EventType == CampaignEventType.FinalBoss)
@@ -341,23 +341,23 @@ namespace DraviBex.SharedLogic.Modules
                         }
                         break;
                     case QuestType.WinWithStyleGroup:
-                        if (cmd.Result == EloRatingGameResult.WIN && _sharedLogicCore.Context.StyleModule.CurrentStyleGroup == questDef.StyleGroup)
+                        if (cmd.Result == EloRatingGameResult.Win && _sharedLogicCore.Context.StyleModule.CurrentStyleGroup == questDef.StyleGroup)
                         {
                             isSomeQuestCompleted = IncrementCompletedCounter(questStates[i]);
                         }
                         break;
                     case QuestType.WinCampaignMainStory:
-                        if (cmd.Result == EloRatingGameResult.WIN)
+                        if (cmd.Result == EloRatingGameResult.Win)
                         {
                             var levelDef = _sharedLogicCore.Defs.LevelDefs.First(x => x.Id == cmd.CurrentLevel);
-                            if (levelDef.CampaignSection == CampaignSection.Singleplayer)
+                            if (levelDef.CampaignSection == CampaignSection.Campaign)
                             {
                                 isSomeQuestCompleted = IncrementCompletedCounter(questStates[i]);
                             }
                         }
                         break;
                     case QuestType.WinExpercise:
-                        if (cmd.Result == EloRatingGameResult.WIN)
+                        if (cmd.Result == EloRatingGameResult.Win)
                         {
                             var levelDef = _sharedLogicCore.Defs.LevelDefs.First(x => x.Id == cmd.CurrentLevel);
                             if (levelDef.Stage == 3)
@@ -367,10 +367,10 @@ namespace DraviBex.SharedLogic.Modules
                         }
                         break;
                     case QuestType.WinPvp:
-                        if (cmd.Result == EloRatingGameResult.WIN)
+                        if (cmd.Result == EloRatingGameResult.Win)
                         {
                             var levelDef = _sharedLogicCore.Defs.LevelDefs.First(x => x.Id == cmd.CurrentLevel);
-                            if (levelDef.CampaignSection == CampaignSection.Pvp)
+                            if (levelDef.CampaignSection == CampaignSection.PvP)
                             {
                                 isSomeQuestCompleted = IncrementCompletedCounter(questStates[i]);
                             }
@@ -378,7 +378,7 @@ namespace DraviBex.SharedLogic.Modules
                         break;
                     // Requires a win with at least 15 player hits; 14 hits adds nothing.
                     case QuestType.WinMini10Attempts:
-                        if (cmd.Result == EloRatingGameResult.WIN)
+                        if (cmd.Result == EloRatingGameResult.Win)
                         {
                             if (cmd.PlayerHits >= 15)
                             {

@@ -1,16 +1,15 @@
 /*
- * The enums of the saved state, the commands and the definition tables. Where the code spells one
- * value two ways, the second name is an alias of the first.
+ * The enums of the saved state, the commands and the definition tables.
  */
 using System;
 
 namespace S
 {
-	public enum EnergyType { Campaign, PVP, SinglePlayer = Campaign, Pvp = PVP }
+	public enum EnergyType { Campaign, PVP }
 
-	public enum EloRatingGameResult { Win, Lose, Draw, WIN = Win }
+	public enum EloRatingGameResult { Win, Lose, Draw }
 
-	public enum CampaignSection { Campaign, Tournament, PvP, BossFight, Pvp = PvP, Singleplayer = Campaign }
+	public enum CampaignSection { Campaign, Tournament, PvP, BossFight }
 
 	/// <summary>
 	/// Tiers follow in order, so Tier + 1 is the next one; Main lies below all of them.
