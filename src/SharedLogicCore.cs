@@ -208,7 +208,7 @@ namespace DraviBex.SharedLogic
 				float? aiPerc = Context.PerkModule.GetPercCoeff(PerkType.RepulseMoney);
 				if (aiPerc != null)
 				{
-					Context.MoneyModule.AddIngame((int)(float)aiPerc);
+					Context.MoneyModule.AddIngame((int)aiPerc);
 				}
 			}
 			else if (command.CommandRegisterBlock != null)

@@ -52,8 +52,7 @@ namespace DraviBex.SharedLogic.Defs
         /// </summary>
         public int GetStagesCount(Definitions defs)
         {
-            var val = defs.LevelDefs.Count(x => x.Tier == Tier && x.LadderStep == LadderStep && LadderStep > 0);
-            return val;
+            return defs.LevelDefs.Count(x => x.Tier == Tier && x.LadderStep == LadderStep && LadderStep > 0);
         }
 
         public bool IsLastStage(Definitions defs)

@@ -214,15 +214,12 @@ namespace DraviBex.SharedLogic.Modules
 			}
 			else
 			{
-				var energyRechargeMoney = 0;
-				var energyRechargeExperience = 0;
-
-				experienceModule.AddExperience(rewardDef.Exp + energyRechargeExperience, timestamp);
+				experienceModule.AddExperience(rewardDef.Exp, timestamp);
 
 				//логика для ачивки "всухую"
 				var flawlessVictoryIngameBonus = GetFlawlessVictoryRevenueBonus(levelDef, cmd.Result, cmd.OpponentHits, cmd.OpponentPoints);
 
-				moneyModule.AddIngame(rewardDef.Ingame + energyRechargeMoney + flawlessVictoryIngameBonus);
+				moneyModule.AddIngame(rewardDef.Ingame + flawlessVictoryIngameBonus);
 				moneyModule.AddReal(rewardDef.Real);
 			}
 
@@ -261,14 +258,9 @@ namespace DraviBex.SharedLogic.Modules
 		/// </summary>
 		private void ProcessPvePlayerSkill(CampaignLevelDef levelDef, S.CommandPvpProcessResults cmd)
 		{
-            bool toBreak = false;
-
             if (levelDef.CampaignSection == S.CampaignSection.BossFight ||
                 levelDef.CampaignSection == S.CampaignSection.PvP ||
                 levelDef.EventType == S.CampaignEventType.Energy)
-			    toBreak = true;
-
-			if (toBreak)
 				return;
 
 			var playerSkill = _sharedLogicCore.Context.PlayerSkillModule.CurrentPveSkillDef;
@@ -389,14 +381,9 @@ namespace DraviBex.SharedLogic.Modules
 		public int GetFlawlessVictoryRevenueBonus(CampaignLevelDef level, S.EloRatingGameResult result,
 			int opponentPoints, int opponentHits)
 		{
-            bool toBreak = false;
-
             if (level.CampaignSection == S.CampaignSection.BossFight ||
                 level.EventType == S.CampaignEventType.Energy ||
                 result != S.EloRatingGameResult.Win)
-                toBreak = true;
-
-			if (toBreak)
 				return 0;
 
 			if (opponentHits == 0 && opponentPoints == 0)

@@ -171,8 +171,7 @@ namespace DraviBex.SharedLogic.Modules
             for (int i = 0; i < revenues.Count; i++)
             {
                 ClubMissionRevenue revenue = revenues[i];
-                float chance = revenue.Chance;
-                if (roll < chance)
+                if (roll < revenue.Chance)
                 {
                     revenueId = revenue.RevenueId;
                     break;
@@ -338,8 +337,7 @@ namespace DraviBex.SharedLogic.Modules
 
                 int level = _sharedLogicCore.Context.ExperienceModule.GetLevelByExp(state.Experience);
                 float? perkCoef = _sharedLogicCore.Context.PerkModule.GetPercCoeff(S.PerkType.SYMPATHY);
-                bool isBot = IsBot(state.FacebookId);
-                if (!isBot)
+                if (!IsBot(state.FacebookId))
                 {
                     level = perkCoef.HasValue ? 40 : 20;
                 }

@@ -47,10 +47,7 @@ namespace DraviBex.SharedLogic.Modules
         {
             get
             {
-                var exp = _sharedLogicCore.Context.ExperienceModule.Level;
-                var isFree = exp < _def.MinimumLevel;
-                
-                return isFree;
+                return _sharedLogicCore.Context.ExperienceModule.Level < _def.MinimumLevel;
             }
         }
         /// <summary>
@@ -163,9 +160,7 @@ namespace DraviBex.SharedLogic.Modules
         {
             // Uses Amount rather than GetCurrentAmount; Amount caps restored points at the missing
             // amount, and both top out at MaxEnergy.
-            var amount = Amount(time);
-            var isFull = amount == MaxEnergy;
-            return isFull;
+            return Amount(time) == MaxEnergy;
         }
 
         public bool IsNoAnyEnergy(DateTime time)

@@ -366,12 +366,10 @@ namespace DraviBex.SharedLogic.Modules {
 			int name = rnd.Next(RandomNames.Length);
 			int icon = rnd.Next(RandomIcons.Length);
 
-			var ret = new S.SocialPlayer {
+			return new S.SocialPlayer {
 				FirstName = RandomNames[name],
 				Icon = RandomIcons[icon]
 			};
-
-			return ret;
 		}
 
 	}
