@@ -187,28 +187,28 @@ namespace DraviBex.SharedLogic
 			}
 			else if (command.CommandDeleteQuest != null)
 			{
-				var commandDeleteQeust = command.CommandDeleteQuest;
-				Context.QuestModule.ReplaceQuestOnNewRandom(commandDeleteQeust.QuestId, dt);
+				var commandDeleteQuest = command.CommandDeleteQuest;
+				Context.QuestModule.ReplaceQuestOnNewRandom(commandDeleteQuest.QuestId, dt);
 			}
 			else if (command.CommandCompleteQuest != null)
 			{
-				var commandCompleteQeust = command.CommandCompleteQuest;
-				Context.QuestModule.CompleteQuest(commandCompleteQeust.QuestId, dt);
+				var commandCompleteQuest = command.CommandCompleteQuest;
+				Context.QuestModule.CompleteQuest(commandCompleteQuest.QuestId, dt);
 			}
 			else if (command.CommandIncreaseQuestCompletedNumber != null)
 			{
-				var commandCompleteQeust = command.CommandIncreaseQuestCompletedNumber;
-				Context.QuestModule.IncreaseCompletedNumber(commandCompleteQeust.QuestId, commandCompleteQeust.Increment);
+				var commandIncreaseQuest = command.CommandIncreaseQuestCompletedNumber;
+				Context.QuestModule.IncreaseCompletedNumber(commandIncreaseQuest.QuestId, commandIncreaseQuest.Increment);
 			}
 			else if (command.CommandQuestRegisterBattleAction != null)
 			{
 				var qr = command.CommandQuestRegisterBattleAction;
 				Context.QuestModule.RegisterBattleAction(qr.LevelId, qr.ActionType, qr.IsFirst, dt);
 
-				float? aiPerc = Context.PerkModule.GetPercCoeff(PerkType.RepulseMoney);
-				if (aiPerc != null)
+				float? repulseMoneyBonus = Context.PerkModule.GetPercCoeff(PerkType.RepulseMoney);
+				if (repulseMoneyBonus != null)
 				{
-					Context.MoneyModule.AddIngame((int)aiPerc);
+					Context.MoneyModule.AddIngame((int)repulseMoneyBonus);
 				}
 			}
 			else if (command.CommandRegisterBlock != null)
@@ -233,8 +233,8 @@ namespace DraviBex.SharedLogic
 			}
 			else if (command.CommandSetStyle != null)
 			{
-				var customizeCommand = command.CommandSetStyle;
-				Context.StyleModule.SetCurrentStyle(customizeCommand.StyleId);
+				var setStyleCommand = command.CommandSetStyle;
+				Context.StyleModule.SetCurrentStyle(setStyleCommand.StyleId);
 			}
 			else if (command.CommandBuyMoney != null)
 			{

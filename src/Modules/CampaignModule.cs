@@ -217,7 +217,7 @@ namespace DraviBex.SharedLogic.Modules
 				experienceModule.AddExperience(rewardDef.Exp, timestamp);
 
 				//логика для ачивки "всухую"
-				var flawlessVictoryIngameBonus = GetFlawlessVictoryRevenueBonus(levelDef, cmd.Result, cmd.OpponentHits, cmd.OpponentPoints);
+				var flawlessVictoryIngameBonus = GetFlawlessVictoryRevenueBonus(levelDef, cmd.Result, cmd.OpponentPoints, cmd.OpponentHits);
 
 				moneyModule.AddIngame(rewardDef.Ingame + flawlessVictoryIngameBonus);
 				moneyModule.AddReal(rewardDef.Real);
@@ -518,9 +518,9 @@ namespace DraviBex.SharedLogic.Modules
 			// Nothing is added once every pool definition has been opened.
 			if (activeLevelDefs.Count <= list.Length) return;
 
-			var nextEventId = activeLevelDefs[list.Length];
+			var nextEventDef = activeLevelDefs[list.Length];
 
-			var state = levelStates.First(x => x.Id == nextEventId.Id);
+			var state = levelStates.First(x => x.Id == nextEventDef.Id);
 
 			// The state is appended at the end rather than inserted at a slot, so no replaced
 			// level is recorded.
@@ -577,17 +577,17 @@ namespace DraviBex.SharedLogic.Modules
 				// A random pick is always drawn, so the random sequence advances on every pass.
 				// The weight scan below replaces that pick whenever any candidate's type has a
 				// weight entry.
-				var randomEventId = activeLevelDefs[_sharedLogicCore.Context.Random.RandomInt(0, activeLevelDefs.Count)];
+				var randomEventDef = activeLevelDefs[_sharedLogicCore.Context.Random.RandomInt(0, activeLevelDefs.Count)];
 
-				var ltypes = new List<S.CampaignEventWeight>(_sharedLogicCore.State.CampaignEventWeights);
+				var eventWeights = new List<S.CampaignEventWeight>(_sharedLogicCore.State.CampaignEventWeights);
 
-				if (ltypes.Count > 0)
+				if (eventWeights.Count > 0)
 				{
 					// Sorts ascending by weight, with ties broken by event type, so the scan from
 					// the end tries the heaviest type first. Example: with weights A 0.5, B 0.25,
 					// C 0.25 and candidates B and C, A finds no candidate, and then the tied type
 					// that sorts later is checked first.
-					ltypes.Sort((a, b) =>
+					eventWeights.Sort((a, b) =>
 					{
 						var result = a.Weight.CompareTo(b.Weight);
 
@@ -601,15 +601,15 @@ namespace DraviBex.SharedLogic.Modules
 
 					var foundWeight = false;
 
-					for (var j = ltypes.Count - 1; j >= 0; --j)
+					for (var j = eventWeights.Count - 1; j >= 0; --j)
 					{
-						var weightedEventType = ltypes[j].EventType;
+						var weightedEventType = eventWeights[j].EventType;
 
 						for (var k = 0; k < activeLevelDefs.Count; ++k)
 						{
 							if (activeLevelDefs[k].EventType == weightedEventType)
 							{
-								randomEventId = activeLevelDefs[k];
+								randomEventDef = activeLevelDefs[k];
 								foundWeight = true;
 								break;
 							}
@@ -624,11 +624,11 @@ namespace DraviBex.SharedLogic.Modules
 
 				// The chosen state, possibly a fresh placeholder, records the replaced level in
 				// OldId before it is unlocked and inserted at index.
-				var oldLevelState = levelStates.First(x => x.Id == randomEventId.Id);
+				var newLevelState = levelStates.First(x => x.Id == randomEventDef.Id);
 
-				oldLevelState.OldId = currentLevelDef.Id;
+				newLevelState.OldId = currentLevelDef.Id;
 
-				AddLevel(oldLevelState, index);
+				AddLevel(newLevelState, index);
 			}
 		}
 

@@ -295,9 +295,9 @@ namespace DraviBex.SharedLogic.Modules
         public long EndTimestamp(string missionId)
         {
             float? perkCoef = _perkModule.GetPercCoeff(S.PerkType.VIP);
-            float time = perkCoef.HasValue ? perkCoef.Value : 1;
+            float durationScale = perkCoef.HasValue ? perkCoef.Value : 1;
             var mission = _sharedLogicCore.Defs.ClubMission.First(x => x.Id == missionId);
-            long duration = (long)(mission.Duration * 1000 * TimeSpan.TicksPerMillisecond * time);
+            long duration = (long)(mission.Duration * 1000 * TimeSpan.TicksPerMillisecond * durationScale);
             return StartTimestamp(missionId) + duration;
         }
 

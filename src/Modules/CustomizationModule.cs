@@ -93,10 +93,10 @@ namespace DraviBex.SharedLogic.Modules
         /// <summary>
         /// True while the item's group has not yet paid out and the item is not a default.
         /// </summary>
-        public bool IsRevenueAvailable(CustomizationDef _customizationDef)
+        public bool IsRevenueAvailable(CustomizationDef customizationDef)
         {
-            return !_sharedLogicCore.State.UsedCustomizationGroup.Contains(_customizationDef.GroupId) &&
-                   !_customizationDef.Default;
+            return !_sharedLogicCore.State.UsedCustomizationGroup.Contains(customizationDef.GroupId) &&
+                   !customizationDef.Default;
         }
 
         /// <summary>

@@ -136,8 +136,8 @@ namespace DraviBex.SharedLogic.Modules
             var amount = _state.Amount;
             var lastSpent = new DateTime(_state.LastSpentTimestamp);
             var deltaTime = time - lastSpent;
-            var deltaSeconds = deltaTime.TotalSeconds / _def.OnePointRefillDurationSeconds;
-            var preClampValue = (int)deltaSeconds + amount;
+            var refilledPoints = deltaTime.TotalSeconds / _def.OnePointRefillDurationSeconds;
+            var preClampValue = (int)refilledPoints + amount;
             
             amount = LordaraMathf.Clamp(
                 preClampValue, 

@@ -107,16 +107,16 @@ namespace DraviBex.SharedLogic.Modules
             {
                 _state.EquippedWeapon = "foil_05";
 
-                var curInt = 0;
+                var classicExp = 0;
                 foreach (var styleGrStatus in _state.StyleGroupState)
                 {
                     if (styleGrStatus.StyleGroupId == "classic")
-                        curInt = styleGrStatus.Exp;
+                        classicExp = styleGrStatus.Exp;
                 }
 
-                if (curInt < 300)
+                if (classicExp < 300)
                     _state.CurrentActionsSetId = "classic_1";
-                else if (curInt < 600)
+                else if (classicExp < 600)
                     _state.CurrentActionsSetId = "classic_2";
                 else
                     _state.CurrentActionsSetId = "classic_3";
@@ -450,8 +450,8 @@ namespace DraviBex.SharedLogic.Modules
                 UnlockLockerIfHaveOtherLocker("pvp_set_2_2", "flame_cup_2_revenue_passed");
                 UnlockLockerIfHaveOtherLocker("pvp_set_2_3", "flame_cup_3_revenue_passed");
 
-                var txtDate = currentTime - new TimeSpan(48, 0, 0);
-                _state.CurrentTournamentBeginTimestamp = new DateTime(txtDate.Year, txtDate.Month, txtDate.Day, 0, 0, 0).Ticks;
+                var twoDaysBefore = currentTime - new TimeSpan(48, 0, 0);
+                _state.CurrentTournamentBeginTimestamp = new DateTime(twoDaysBefore.Year, twoDaysBefore.Month, twoDaysBefore.Day, 0, 0, 0).Ticks;
             }
             /// <summary>
             /// Adds locker2 only when locker1 is unlocked and locker2 is not, so no duplicate is
