@@ -297,7 +297,7 @@ namespace DraviBex.SharedLogic.Modules
             float? perkCoef = _perkModule.GetPercCoeff(S.PerkType.VIP);
             float durationScale = perkCoef.HasValue ? perkCoef.Value : 1;
             var mission = _sharedLogicCore.Defs.ClubMission.First(x => x.Id == missionId);
-            long duration = (long)(mission.Duration * 1000 * TimeSpan.TicksPerMillisecond * durationScale);
+            long duration = (long)(mission.Duration * TimeSpan.TicksPerSecond * durationScale);
             return StartTimestamp(missionId) + duration;
         }
 

@@ -2,8 +2,8 @@
  * Builds and holds one instance of every game module for a single shared logic core, giving
  * modules a common place to reach each other. Two Energy objects are made over separate state, one
  * for single-player and one for PvP play. Modules that take others as constructor arguments are
- * created after them. In the modules shown, other modules are looked up through the core's Context
- * when a method runs, not in their constructors.
+ * created after them. Other modules are looked up through the core's Context when a method runs,
+ * not in their constructors.
  */
 using DraviBex.SharedLogic.Defs;
 using System;

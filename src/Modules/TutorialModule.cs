@@ -15,7 +15,9 @@ namespace DraviBex.SharedLogic.Modules
 		/// <summary>
 		/// The low six bits, 63; IsAllActionLearned holds only when all six of them are set.
 		/// </summary>
-		private const int AllActionsMask = 1 + 2 + 4 + 8 + 16 + 32;
+		private const int AllActionsMask = (int) (TutorialActionFlags.LungeLearned | TutorialActionFlags.RecoveryLearned |
+			TutorialActionFlags.AimedBlowLowHitLearned | TutorialActionFlags.AimedBlowHighHitLearned |
+			TutorialActionFlags.DirectAttackLowHitLearned | TutorialActionFlags.DirectAttackHighHitLearned);
 		private readonly SharedLogicCore _sharedLogicCore;
 
 		public TutorialModule(SharedLogicCore sharedLogicCore)
