@@ -100,19 +100,19 @@ namespace DraviBex.SharedLogic.Modules
         /// Counts a locker quest when any weapon def in the unlocked locker has its property
         /// already owned.
         /// </summary>
-        private void OnEventLockerUnlocked(string s)
+        private void OnEventLockerUnlocked(string lockerId)
         {
-            IncrementCompletedCounter(def => def.QuestType == QuestType.OwnEventLockerPropertyFromSet && _sharedLogicCore.Defs.WeaponDefs.Any(x => x.LockerId == s && _sharedLogicCore.Context.PropertyModule.IsPropertyOwned(x.PropertyId)), AchievementDefaultTimestamp);
+            IncrementCompletedCounter(def => def.QuestType == QuestType.OwnEventLockerPropertyFromSet && _sharedLogicCore.Defs.WeaponDefs.Any(x => x.LockerId == lockerId && _sharedLogicCore.Context.PropertyModule.IsPropertyOwned(x.PropertyId)), AchievementDefaultTimestamp);
         }
         
         /// <summary>
         /// Runs two separate passes, each with its own completion check: one for weapon properties,
         /// one for banner properties.
         /// </summary>
-        private void OnGotProperty(string s)
+        private void OnGotProperty(string propertyId)
         {
-            IncrementCompletedCounter(def => def.QuestType == QuestType.OwnEventLockerPropertyFromSet && _sharedLogicCore.Defs.WeaponDefs.Any(x => x.PropertyId == s) , AchievementDefaultTimestamp);
-            IncrementCompletedCounter(def => def.QuestType == QuestType.OwnEventBannerPropertyFromSet && _sharedLogicCore.Defs.Banners.Any(x => x.PropertyId == s) , AchievementDefaultTimestamp);
+            IncrementCompletedCounter(def => def.QuestType == QuestType.OwnEventLockerPropertyFromSet && _sharedLogicCore.Defs.WeaponDefs.Any(x => x.PropertyId == propertyId) , AchievementDefaultTimestamp);
+            IncrementCompletedCounter(def => def.QuestType == QuestType.OwnEventBannerPropertyFromSet && _sharedLogicCore.Defs.Banners.Any(x => x.PropertyId == propertyId) , AchievementDefaultTimestamp);
             
         }
 
@@ -120,12 +120,12 @@ namespace DraviBex.SharedLogic.Modules
         /// The bool argument is ignored; only purchases of a property listed among customization
         /// colors count toward BuyColor.
         /// </summary>
-        private void OnBuyProperty(string s, bool b)
+        private void OnBuyProperty(string propertyId, bool spentInapp)
         {
-            IncrementCompletedCounter(def => def.QuestType == QuestType.BuyColor && _sharedLogicCore.Defs.CustomizationColors.Any(x => x.PropertyId == s) ,AchievementDefaultTimestamp);
+            IncrementCompletedCounter(def => def.QuestType == QuestType.BuyColor && _sharedLogicCore.Defs.CustomizationColors.Any(x => x.PropertyId == propertyId) ,AchievementDefaultTimestamp);
         }
 
-        private void OnMissionCompleted(string s)
+        private void OnMissionCompleted(string missionId)
         {
             IncrementCompletedCounter(QuestType.CompleteMission, AchievementDefaultTimestamp);
         }
